@@ -35,6 +35,7 @@ namespace ExportLibrary
 
             int intcol = dtExport.Columns.Count;
             int introw = dtExport.Rows.Count;
+            int intHeaderRows = string.IsNullOrEmpty(objExportProperties.CompanyName) ? 0 : 3 + objExportProperties._SetParameter.Count;
             IWorkbookSet factoryInstance = Factory.GetWorkbookSet();
 
             IWorkbook workbook = factoryInstance.Workbooks.Add();
@@ -44,7 +45,7 @@ namespace ExportLibrary
 
             IWorksheet worksheet = null;
 
-            cells = workbook.Worksheets["Sheet1"].Cells[0, 0, introw, intcol - 1];
+            cells = workbook.Worksheets["Sheet1"].Cells[intHeaderRows, 0, intHeaderRows + introw, intcol - 1];
             workbook.Worksheets["Sheet1"].Name = strWSName;            
 
             worksheet = workbook.Worksheets[0];
@@ -61,6 +62,7 @@ namespace ExportLibrary
             if (!string.IsNullOrEmpty(objExportProperties.CompanyName))
             {
                 cells.Cells[0, 0, 0, intcol - 1].Interior.Color = Colors.Cyan;
+                CreateHeaderAndParameter(objExportProperties, workbook, worksheet, objExportProperties.IsSummaryInSeparteSheet, intcol);
                
             }
             else
@@ -120,7 +122,7 @@ namespace ExportLibrary
             //Code to Set Border
             if (blnSummaryBold)
             {   
-                range = workbook.Worksheets[strWSName].Cells[1, 0, introw, intcol - 1];
+                range = workbook.Worksheets[strWSName].Cells[intHeaderRows + 1, 0, intHeaderRows + introw, intcol - 1];
                 IBorders border = range.Borders;
                 border.LineStyle = LineStyle.Continuous;
                 border.Color = Colors.Black;
@@ -129,7 +131,7 @@ namespace ExportLibrary
 
             //To Freeze Top Heading Row
             workbook.Worksheets[strWSName].WindowInfo.ScrollRow = 0;
-            workbook.Worksheets[strWSName].WindowInfo.SplitRows = 1;
+            workbook.Worksheets[strWSName].WindowInfo.SplitRows = intHeaderRows + 1;
             workbook.Worksheets[strWSName].WindowInfo.FreezePanes = true;
 
             workbook.Worksheets[strWSName].UsedRange.Columns.AutoFit();
@@ -226,6 +228,7 @@ namespace ExportLibrary
             
             int intcol = dtExport.Columns.Count;
             int introw = dtExport.Rows.Count;
+            int intHeaderRows = string.IsNullOrEmpty(objExportProperties.CompanyName) ? 0 : 3 + objExportProperties._SetParameter.Count;
             IWorkbookSet factoryInstance = Factory.GetWorkbookSet();
 
             IWorkbook workbook = factoryInstance.Workbooks.Add();
@@ -236,7 +239,7 @@ namespace ExportLibrary
 
             IWorksheet worksheet = null;
 
-            cells = workbook.Worksheets["Sheet1"].Cells[0, 0, introw, intcol - 1];
+            cells = workbook.Worksheets["Sheet1"].Cells[intHeaderRows, 0, intHeaderRows + introw, intcol - 1];
             workbook.Worksheets["Sheet1"].Name = strWSName;
 
             worksheet = workbook.Worksheets[0];
@@ -252,6 +255,7 @@ namespace ExportLibrary
             if (!string.IsNullOrEmpty(objExportProperties.CompanyName))
             {
                 cells.Cells[0, 0, 0, intcol - 1].Interior.Color = Colors.Cyan;
+                CreateHeaderAndParameter(objExportProperties, workbook, worksheet, objExportProperties.IsSummaryInSeparteSheet, intcol);
             }
             else
             {
@@ -308,7 +312,7 @@ namespace ExportLibrary
             //Code to Set Border
             if (blnSummaryBold)
             {
-                range = workbook.Worksheets[strWSName].Cells[1, 0, introw, intcol - 1];
+                range = workbook.Worksheets[strWSName].Cells[intHeaderRows + 1, 0, intHeaderRows + introw, intcol - 1];
                 IBorders border = range.Borders;
                 border.LineStyle = LineStyle.Continuous;
                 border.Color = Colors.Black;
@@ -317,7 +321,7 @@ namespace ExportLibrary
 
             //To Freeze Top Heading Row
             workbook.Worksheets[strWSName].WindowInfo.ScrollRow = 0;
-            workbook.Worksheets[strWSName].WindowInfo.SplitRows = 1;
+            workbook.Worksheets[strWSName].WindowInfo.SplitRows = intHeaderRows + 1;
             workbook.Worksheets[strWSName].WindowInfo.FreezePanes = true;
 
             workbook.Worksheets[strWSName].UsedRange.Columns.AutoFit();

@@ -11,6 +11,7 @@ using Ionic.Zip;
 using NPOI.HSSF.UserModel;
 using NPOI.HSSF.Util;
 using NPOI.SS.UserModel;
+using NPOI.SS.Util;
 using Xunit;
 
 namespace ExportLibrary.Tests
@@ -163,6 +164,35 @@ namespace ExportLibrary.Tests
             Assert.Equal("attachment; filename=Sales" + extension, request.Headers["content-disposition"]);
             Assert.Equal(contentType, request.Headers["Content-Type"]);
             Assert.Equal(File.ReadAllBytes(PathOf(props, extension)), request.Body.ToArray());
+        }
+
+        [Fact]
+        public void HeadingBlockStandsAboveTheData()
+        {
+            ExportProperties props = Properties();
+            props.CompanyName = "Acme Ltd";
+            props.SubHeading = "Fruit";
+            props.ReportName = "Sales Report";
+            props.SetParameter("Region:", "North");
+            props.SetParameter("", "ignored");
+            props.SetParameter("Year:", "2026");
+            string path;
+            Export.ExportRecordWithoutZip(Sales(), props, out path, true);
+
+            HSSFWorkbook book = Read(path);
+            ISheet sheet = book.GetSheetAt(0);
+            string[] lines = { "Acme Ltd", "Fruit", "Sales Report", "Region: North", "Year: 2026" };
+            for (int row = 0; row < lines.Length; row++)
+            {
+                Assert.Equal(lines[row], sheet.GetRow(row).GetCell(0).StringCellValue);
+                Assert.True(sheet.IsMergedRegion(new CellRangeAddress(row, row, 0, 3)));
+            }
+            Assert.Equal("Item", sheet.GetRow(5).GetCell(0).StringCellValue);
+            Assert.All(sheet.GetRow(5).Cells, c => Assert.True(IsHeading(book, c)));
+            Assert.Equal(6, sheet.PaneInformation.HorizontalSplitPosition);
+            Assert.Equal("Apples", sheet.GetRow(6).GetCell(0).StringCellValue);
+            Assert.Equal(BorderStyle.Thin, sheet.GetRow(6).GetCell(0).CellStyle.BorderTop);
+            Assert.Equal(BorderStyle.None, sheet.GetRow(5).GetCell(0).CellStyle.BorderBottom);
         }
 
         [Theory]
