@@ -24,7 +24,7 @@ namespace ExportLibrary
 
             string strWSName = string.Empty;
             strWSName = objExportProperties.ReportSheetName;
-            if (objExportProperties.ReportSheetName.Length > 30)
+            if (objExportProperties.ReportSheetName?.Length > 30)
             {
                 strWSName = objExportProperties.ReportSheetName.Substring(0, 30);
             }
@@ -136,6 +136,8 @@ namespace ExportLibrary
 
             workbook.Worksheets[strWSName].UsedRange.Columns.AutoFit();
 
+            //Rows of the Table on the Sheets before this one: an Excel 97-2003 Sheet holds 65536 Rows with the Heading and Column Name Rows
+            int intRowOffset = 65535 - intHeaderRows;
             for (int i = 1; i < workbook.Worksheets.Count; i++)
             {
                 range = workbook.Worksheets[i].Cells[0, 0, 0, intcol - 1];
@@ -159,11 +161,11 @@ namespace ExportLibrary
                 //Select Condition To Bold and Set Shading Total
                
                 bool blnSummaryBOLD = false;
-                for (int rowCnt = 0; rowCnt < dtExport.Rows.Count; rowCnt++)
+                for (int rowCnt = 0; rowCnt < 65535 && intRowOffset + rowCnt < dtExport.Rows.Count; rowCnt++)
                 {
                     for (int j = 0; j <= dtExport.Columns.Count - 1; j++)
                     {
-                        if (dtExport.Rows[rowCnt][j].ToString().ToLower().Trim().Contains("total"))
+                        if (dtExport.Rows[intRowOffset + rowCnt][j].ToString().ToLower().Trim().Contains("total"))
                         {
                             range.Cells[rowCnt + 1, 0, rowCnt + 1, intcol - 1].Interior.Color = Colors.Cyan;
                             range.Cells[rowCnt + 1, 0, rowCnt + 1, intcol - 1].Font.Bold = true;
@@ -193,6 +195,7 @@ namespace ExportLibrary
                         }
                     }
                 }
+                intRowOffset += 65535;
             } 
             
             string FilePathXLS = objExportProperties.FileDirectoryPath + @"\" + objExportProperties.FileName + ".xls";
@@ -217,7 +220,7 @@ namespace ExportLibrary
 
             string strWSName = string.Empty;
             strWSName = objExportProperties.ReportSheetName;
-            if (objExportProperties.ReportSheetName.Length > 30)
+            if (objExportProperties.ReportSheetName?.Length > 30)
             {
                 strWSName = objExportProperties.ReportSheetName.Substring(0, 30);
             }
@@ -327,6 +330,8 @@ namespace ExportLibrary
             workbook.Worksheets[strWSName].UsedRange.Columns.AutoFit();
 
 
+            //Rows of the Table on the Sheets before this one: an Excel 97-2003 Sheet holds 65536 Rows with the Heading and Column Name Rows
+            int intRowOffset = 65535 - intHeaderRows;
             for (int i = 1; i < workbook.Worksheets.Count; i++)
             {
                 range = workbook.Worksheets[i].Cells[0, 0, 0, intcol - 1];
@@ -350,11 +355,11 @@ namespace ExportLibrary
                 //Select Condition To Bold and Set Shading Total
 
                 bool blnSummaryBOLD = false;
-                for (int rowCnt = 0; rowCnt < dtExport.Rows.Count; rowCnt++)
+                for (int rowCnt = 0; rowCnt < 65535 && intRowOffset + rowCnt < dtExport.Rows.Count; rowCnt++)
                 {
                     for (int j = 0; j <= dtExport.Columns.Count - 1; j++)
                     {
-                         if (dtExport.Rows[rowCnt][j].ToString().ToLower().Trim().Contains("total"))
+                         if (dtExport.Rows[intRowOffset + rowCnt][j].ToString().ToLower().Trim().Contains("total"))
                         {
                             range.Cells[rowCnt + 1, 0, rowCnt + 1, intcol - 1].Interior.Color = Colors.Cyan;
                             range.Cells[rowCnt + 1, 0, rowCnt + 1, intcol - 1].Font.Bold = true;
@@ -385,6 +390,7 @@ namespace ExportLibrary
                     }
 
                 }
+                intRowOffset += 65535;
             }
 
             string FilePathXLS = objExportProperties.FileDirectoryPath + @"\" + objExportProperties.FileName + ".xls";

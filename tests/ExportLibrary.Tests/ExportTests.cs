@@ -197,12 +197,15 @@ namespace ExportLibrary.Tests
         [Theory]
         [InlineData("A sheet name of thirty-two chars", "A sheet name of thirty-two cha")]
         [InlineData("", "Report")]
+        [InlineData(null, "Report")]
         public void SheetNameIsCutToThirtyCharactersOrReport(string sheetName, string expected)
         {
-            string path;
+            string path, zipPath;
             Export.ExportRecordWithoutZip(Sales(), Properties(sheetName), out path, true);
+            Export.ExportRecord(Sales(), Properties(sheetName), out zipPath, true);
 
             Assert.Equal(expected, Read(path).GetSheetAt(0).SheetName);
+            Assert.Equal(expected, Read(zipPath).GetSheetAt(0).SheetName);
         }
 
         [Fact]
@@ -215,15 +218,21 @@ namespace ExportLibrary.Tests
             Assert.All(sheet.GetRow(1).Cells.Concat(sheet.GetRow(2).Cells), c => Assert.Equal(BorderStyle.None, c.CellStyle.BorderBottom));
         }
 
-        [Fact]
-        public void RowsPastOneSheetGoOnOntoANewSheetWithTheColumnNames()
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void RowsPastOneSheetGoOnOntoANewSheetWithTheColumnNames(bool zip)
         {
             DataTable dt = new DataTable();
             dt.Columns.Add("Number", typeof(int));
+            dt.Columns.Add("Note", typeof(string));
             for (int i = 1; i <= 65537; i++)
-                dt.Rows.Add(i);
+                dt.Rows.Add(i, i == 65537 ? "Total" : "");
             string path;
-            Export.ExportRecordWithoutZip(dt, Properties(), out path, true);
+            if (zip)
+                Export.ExportRecord(dt, Properties(), out path, true);
+            else
+                Export.ExportRecordWithoutZip(dt, Properties(), out path, true);
 
             HSSFWorkbook book = Read(path);
             Assert.Equal(2, book.NumberOfSheets);
@@ -232,8 +241,10 @@ namespace ExportLibrary.Tests
             Assert.Equal("Number", second.GetRow(0).GetCell(0).StringCellValue);
             Assert.True(IsHeading(book, second.GetRow(0).GetCell(0)));
             Assert.Equal(65536, second.GetRow(1).GetCell(0).NumericCellValue);
+            Assert.False(IsHeading(book, second.GetRow(1).GetCell(0)));
             Assert.Equal(65537, second.GetRow(2).GetCell(0).NumericCellValue);
-            Assert.Equal(CellType.Blank, second.GetRow(3).GetCell(0).CellType);
+            Assert.True(IsHeading(book, second.GetRow(2).GetCell(1)));
+            Assert.Null(second.GetRow(3));
         }
     }
 }
