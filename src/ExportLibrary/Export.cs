@@ -212,7 +212,7 @@ namespace ExportLibrary
             workbook.Close();
             FilePath = FilePathXLS;
             if (!isReturnFilePath)
-                ReadFileFromDiskiToMemoryStream(objExportProperties.FileDirectoryPath, objExportProperties.FileName, ".zip");
+                WriteFileToResponse(objExportProperties.FileDirectoryPath, objExportProperties.FileName, ".zip");
         }
         public static void ExportRecordWithoutZip(DataTable dtExport, ExportProperties objExportProperties, out string FilePath, bool isReturnFilePath)
         {
@@ -398,7 +398,7 @@ namespace ExportLibrary
             workbook.Close();
             FilePath = FilePathXLS;
             if (!isReturnFilePath)
-                ReadFileFromDiskiToMemoryStream(objExportProperties.FileDirectoryPath, objExportProperties.FileName, ".xls");
+                WriteFileToResponse(objExportProperties.FileDirectoryPath, objExportProperties.FileName, ".xls");
         }
         private static void CreateHeaderAndParameter(ExportProperties objExportProperties, IWorkbook workbook, IWorksheet worksheet, bool IsSummary, int intcol)
         {
@@ -530,7 +530,7 @@ namespace ExportLibrary
                     throw new Exception("Invalid File Extension");
             }
         }
-        private static void ReadFileFromDiskiToMemoryStream(string FileDirectory, string StrFileName, string FileExt)
+        private static void WriteFileToResponse(string FileDirectory, string StrFileName, string FileExt)
         {
             FileInfo objFileInfo = new FileInfo(FileDirectory + "\\" + StrFileName + FileExt);
 
