@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Globalization;
 using System.IO;
-using System.Threading;
 using System.Web;
 using SpreadsheetGear;
 using SpreadsheetGear.Advanced.Cells;
@@ -20,8 +18,6 @@ namespace ExportLibrary
         /// <param name="objExportProperties">Class which having the Export Information for Excel: Report Sheet Name, Path where physical file needs to be created and File Name</param>
         public static void ExportRecord(DataTable dtExport, ExportProperties objExportProperties,out string FilePath,bool isReturnFilePath)
         {
-            CultureInfo objculturedefualt = Thread.CurrentThread.CurrentCulture;            
-
             string strWSName = string.Empty;
             strWSName = objExportProperties.ReportSheetName;
             if (objExportProperties.ReportSheetName?.Length > 30)
@@ -216,8 +212,6 @@ namespace ExportLibrary
         }
         public static void ExportRecordWithoutZip(DataTable dtExport, ExportProperties objExportProperties, out string FilePath, bool isReturnFilePath)
         {
-            CultureInfo objculturedefualt = Thread.CurrentThread.CurrentCulture;
-
             string strWSName = string.Empty;
             strWSName = objExportProperties.ReportSheetName;
             if (objExportProperties.ReportSheetName?.Length > 30)
