@@ -18,8 +18,7 @@ namespace ExportLibrary
         /// <param name="objExportProperties">Class which having the Export Information for Excel: Report Sheet Name, Path where physical file needs to be created and File Name</param>
         public static void ExportRecord(DataTable dtExport, ExportProperties objExportProperties,out string FilePath,bool isReturnFilePath)
         {
-            string strWSName = string.Empty;
-            strWSName = objExportProperties.ReportSheetName;
+            string strWSName = objExportProperties.ReportSheetName;
             if (objExportProperties.ReportSheetName?.Length > 30)
             {
                 strWSName = objExportProperties.ReportSheetName.Substring(0, 30);
@@ -212,8 +211,7 @@ namespace ExportLibrary
         }
         public static void ExportRecordWithoutZip(DataTable dtExport, ExportProperties objExportProperties, out string FilePath, bool isReturnFilePath)
         {
-            string strWSName = string.Empty;
-            strWSName = objExportProperties.ReportSheetName;
+            string strWSName = objExportProperties.ReportSheetName;
             if (objExportProperties.ReportSheetName?.Length > 30)
             {
                 strWSName = objExportProperties.ReportSheetName.Substring(0, 30);
